@@ -453,16 +453,12 @@ namespace IxvoLio
                     case "crown_turn_event":
                         // combine similar Options tasks crown turns
                         string currenttooloption = MyWebSocket.crownObjectList[0].task_options.current_tool_option;
-                        // The count is re-read on every pass while items are removed at index i.
-                        // Each removal shifts the next item into the slot just read, and i still
-                        // advances, so one merge pass consumes every other matching entry rather
-                        // than a contiguous run.
-                        for (int i = 0; i < MyWebSocket.crownObjectList.Count; i++)
+                        // Each merged entry is removed at index i, which shifts the next entry into
+                        // that slot, so i stays put and one pass consumes the contiguous run at the
+                        // head of the queue.
+                        for (int i = 0; i < MyWebSocket.crownObjectList.Count;)
                         {
-                            // This tests index 0 and not index i, so once the head has been
-                            // removed the type of later entries is not checked before they are
-                            // merged.
-                            if (MyWebSocket.crownObjectList[0].message_type == "crown_turn_event")
+                            if (MyWebSocket.crownObjectList[i].message_type == "crown_turn_event")
                             {
                                 // Merging stops at the first entry whose tool option differs, so
                                 // turns on different options are never summed together. Entries
@@ -474,6 +470,7 @@ namespace IxvoLio
                                 count++;
                                 MyWebSocket.crownObjectList.RemoveAt(i);
                             }
+                            else break;
 
                         }
                         break;
@@ -483,9 +480,9 @@ namespace IxvoLio
                         break;
                     case "thumbwheel_turn_event":
                         // combine similar Kros tasks thumbwheel turns
-                        for (int i = 0; i < MyWebSocket.crownObjectList.Count; i++)
+                        for (int i = 0; i < MyWebSocket.crownObjectList.Count;)
                         {
-                            if (MyWebSocket.crownObjectList[0].message_type == "thumbwheel_turn_event")
+                            if (MyWebSocket.crownObjectList[i].message_type == "thumbwheel_turn_event")
                             {
                                 if (currentid != MyWebSocket.crownObjectList[i].task_id)
                                     break;
@@ -493,6 +490,7 @@ namespace IxvoLio
                                 count++;
                                 MyWebSocket.crownObjectList.RemoveAt(i);
                             }
+                            else break;
 
                         }
                         break;

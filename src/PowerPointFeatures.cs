@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Microsoft.Office.Tools.Ribbon;
 using Microsoft.Office.Interop.PowerPoint;
 using System.Windows.Forms;
 using Microsoft.Office.Core;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
-using LogiOffice;
+using GarlanixOffice;
 
 namespace IxvoLio
 {

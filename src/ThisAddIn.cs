@@ -295,6 +295,20 @@ namespace IxvoLio
             
         }
 
+        private void ThisAddIn_Startup(object sender, EventArgs e)
+        {
+            applicationVersion = int.Parse(Application.Version.Split('.')[0]);
+            BuildLayoutList();
+            BuildThemeList();
+            BuildColorList();
+            BuildCustomThemeFontList();
+            BuildParagraphAlignmentList();
+            BuildThemeFontList();
+            PowerPointFeatures.setColor();
+            Application.WindowSelectionChange += Application_WindowSelectionChangeEvent;
+            startWebSocketClient();
+        }
+
         private void ThisAddIn_Shutdown(object sender, EventArgs e)
         {
 
@@ -658,7 +672,7 @@ namespace IxvoLio
                     }
                     UpdateCustomThemeFont(ratchet_delta, travaCustomThemeFontList[newIdx]);
                     lastCustomThemeFont = travaCustomThemeFontList[newIdx];
-                    MyWebSocket.ReportToolOptionDataValueChange("nothing", "theme", "0");
+                    MyWebSocket.ReportToolOptionDataValueChange("nothing", "font", "0");
                     return;
                 }
             }            

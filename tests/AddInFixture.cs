@@ -41,7 +41,18 @@ namespace IxvoLio.Tests
             lock (DeviceLog) return DeviceLog.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).Skip(mark).ToArray();
         }
 
-        public int Mark() => Since(0).Length;
+        /// <summary>The number of lines the device has printed, once it has printed none for 200 ms.</summary>
+        public int Mark()
+        {
+            int count;
+            do
+            {
+                count = Since(0).Length;
+                Thread.Sleep(200);
+            }
+            while (Since(0).Length != count);
+            return count;
+        }
 
         public bool WaitFor(int mark, string line) => Until(() => Since(mark).Contains(line));
 

@@ -108,18 +108,23 @@ namespace Microsoft.Office.Interop.PowerPoint
         public CustomLayout(PpSlideLayout layout) { Layout = layout; }
     }
 
-    public class Slides : IEnumerable
+    /// <summary>A 1-based collection, as Office's are.</summary>
+    public class Items<T> : IEnumerable
     {
-        private readonly Presentation presentation;
-        internal readonly List<Slide> list = new List<Slide>();
-
-        public Slides(Presentation presentation) { this.presentation = presentation; }
+        internal readonly List<T> list = new List<T>();
 
         public int Count => list.Count;
 
-        public Slide this[int index] => list[index - 1];
+        public T this[int index] => list[index - 1];
 
         public IEnumerator GetEnumerator() => list.GetEnumerator();
+    }
+
+    public class Slides : Items<Slide>
+    {
+        private readonly Presentation presentation;
+
+        public Slides(Presentation presentation) { this.presentation = presentation; }
 
         public SlideRange Range(object Index) => new SlideRange(list.ToArray());
 
@@ -178,18 +183,11 @@ namespace Microsoft.Office.Interop.PowerPoint
     }
 
     /// <summary>A slide's shapes in stacking order, back to front.</summary>
-    public class Shapes : IEnumerable
+    public class Shapes : Items<Shape>
     {
         private readonly Slide slide;
-        internal readonly List<Shape> list = new List<Shape>();
 
         public Shapes(Slide slide) { this.slide = slide; }
-
-        public int Count => list.Count;
-
-        public Shape this[int index] => list[index - 1];
-
-        public IEnumerator GetEnumerator() => list.GetEnumerator();
 
         public Shape Add(Shape shape)
         {

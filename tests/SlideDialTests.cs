@@ -106,7 +106,6 @@ namespace IxvoLio.Tests
             var shape = host.Add("picture");
             host.Add("picture");
             host.Select(PpSelectionType.ppSelectionShapes, shape);
-            var order = Shown.Shapes.Cast<Shape>().ToList();
             int Index() => Shown.Shapes.Cast<Shape>().ToList().IndexOf(shape);
             int start = Index();
             host.Device.SendAction("thumbwheel_turn_action taskId=zOrder state=start delta=5");
@@ -118,7 +117,7 @@ namespace IxvoLio.Tests
             host.Device.SendAction("controlid_click_action taskId=sendBackward state=down");
             Assert.True(AddInFixture.Until(() => Index() == 0));
             host.Device.SendAction("controlid_click_action taskId=bringToFront state=down");
-            Assert.True(AddInFixture.Until(() => Index() == order.Count - 1));
+            Assert.True(AddInFixture.Until(() => Index() == Shown.Shapes.Count - 1));
         }
 
         [Fact]

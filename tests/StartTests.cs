@@ -28,16 +28,20 @@ namespace IxvoLio.Tests
         [Fact]
         public void LoadActivatesRegistersSubscribesAndReportsCell()
         {
-            Assert.Equal(new[]
-            {
-                "activate: ACTION garlanix_ms_powerpoint_plugin",
-                "activate: EVENTS garlanix_ms_powerpoint_plugin",
-                "register actions",
-                "subscribe actions",
-                "register events",
-                "tool: cell"
-            }, host.Since(0).Take(6));
+            AssertActivated(host.Since(0).Take(6).ToArray());
         }
+
+        /// <summary>
+        /// Asserts the order the add-in guarantees: the ACTION and EVENTS replies are handled on the
+        /// socket's thread, so each registration follows its own activation, in either interleaving.
+        /// </summary>
+        private static void AssertActivated(string[] lines)
+        {
+            Func<string, string, bool> before = (first, then) => Array.IndexOf(lines, first) >= 0 && Array.IndexOf(lines, first) < Array.IndexOf(lines, then);
+            const string action = "activate: ACTION garlanix_ms_powerpoint_plugin", events = "activate: EVENTS garlanix_ms_powerpoint_plugin";
+            Assert.True(before(action, "register actions") && before(action, "subscribe actions") && before(events, "register events") && before("register events", "tool: cell"), string.Join("\n", lines));
+        }
+
         [Fact]
         public void SelectionChangesSendTheToolContextOncePerChange()
         {
@@ -70,7 +74,7 @@ namespace IxvoLio.Tests
             int mark = host.Mark();
             MyWebSocket.KeepAliveAndReconnect();
             Assert.True(host.WaitFor(mark, "tool: cell"));
-            Assert.Equal(new[] { "activate: ACTION garlanix_ms_powerpoint_plugin", "activate: EVENTS garlanix_ms_powerpoint_plugin" }, host.Since(mark).Take(2));
+            AssertActivated(host.Since(mark).Take(6).ToArray());
         }
 
         [Fact]

@@ -1,5 +1,5 @@
 // Stand-in for the dial device's service: a WebSocket server on the add-in's port, subprotocol json,
-// that answers as shared/protocol.md says, prints what it receives, and sends typed device actions
+// that answers the add-in's requests, prints what it receives, and sends typed device actions
 // to every subscribed connection. Not the device's software.
 using System;
 using System.Collections.Generic;

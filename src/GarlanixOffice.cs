@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-// The messages exchanged with the dial device's service (shared/protocol.md).
+// The messages exchanged with the dial device's service.
 namespace GarlanixOffice
 {
     public class ToolOption

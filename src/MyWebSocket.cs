@@ -7,6 +7,7 @@ using Newtonsoft.Json;
 using System.Runtime.InteropServices;
 using GarlanixOffice;
 using System.Timers;
+using System.Runtime.CompilerServices;
 
 namespace IxvoLio
 {
@@ -95,7 +96,7 @@ namespace IxvoLio
             catch (Exception e)
             {
                 string errMsg = e.Message;
-                Trace.TraceError("ERROR: sendRegisterActions(): ", errMsg);
+                Trace.TraceError("ERROR: sendRegisterActions(): {0}", errMsg);
             }
         }
 
@@ -113,7 +114,7 @@ namespace IxvoLio
             catch (Exception e)
             {
                 string errMsg = e.Message;
-                Trace.TraceError("ERROR: sendSubscribeAction(): ", errMsg);
+                Trace.TraceError("ERROR: sendSubscribeAction(): {0}", errMsg);
             }
         }
 
@@ -133,7 +134,7 @@ namespace IxvoLio
             catch (Exception e)
             {
                 string errMsg = e.Message;
-                Trace.TraceError("ERROR: sendRegisterEvents(): ", errMsg);
+                Trace.TraceError("ERROR: sendRegisterEvents(): {0}", errMsg);
             }
         }
 
@@ -224,7 +225,7 @@ namespace IxvoLio
                         {
                             var sel = Globals.ThisAddIn.Application.ActiveWindow.Selection.TextRange;
                             sel.Select();
-                            sel.Font.Bold = Microsoft.Office.Core.MsoTriState.msoTrue;
+                            sel.Font.Bold = crownRootObject.delta < 0 ? Microsoft.Office.Core.MsoTriState.msoFalse : Microsoft.Office.Core.MsoTriState.msoTrue;
                         }
                     }
                     else if (crownRootObject.task_options.current_tool == "image")
@@ -377,6 +378,7 @@ namespace IxvoLio
             {
 
                 var errmsg = e20.Message;
+                Trace.TraceError("MyWebSocket.processTasks - Exception {0}", e20);
             }
 
         }
@@ -406,8 +408,10 @@ namespace IxvoLio
             if (!client.IsAlive)
             {
                 Trace.TraceInformation("KeepAliveAndReconnect() - connection is dead - trying to reconnect");
-                // The old socket is discarded before a new one is built. Setting sendContextChange
-                // makes the next events/schemes success report the tool as "cell" again.
+                // The old socket is closed, so its handlers stop, and discarded before a new one is
+                // built. Setting sendContextChange makes the next events/schemes success report the
+                // tool as "cell" again.
+                client.Close();
                 client = null;
                 ThisAddIn.sendContextChange = true;
                 connectWithManager();
@@ -431,7 +435,9 @@ namespace IxvoLio
             sendSessionActivationMessages();
         }
 
-        // Timer/Function for Options
+        // Timer/Function for Options. Synchronized with wrapperUpdateUI, so the socket's thread
+        // and overlapping ticks never change the queue at the same time.
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static void timer_Elapsed(object sender, ElapsedEventArgs e)
         {
             try
@@ -522,6 +528,7 @@ namespace IxvoLio
         }
 
         // Wrapper function for UI refresh for Kros
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static void wrapperUpdateUI(string msg)
         {
             // trim msg, parse it, keep count of it and put it in a global variable

@@ -520,6 +520,8 @@ namespace IxvoLio
             catch (Exception e)
             {
                 string errorMessage = e.Message;
+                MyWebSocket.ReportToolOptionDataValueChange("image", "rotate", "null");
+                Trace.TraceError("PowerPointFeatures.RotateSelectedShape - Exception {0}", e);
             }
         }
 
@@ -585,6 +587,8 @@ namespace IxvoLio
             catch (Exception e)
             {
                 string errorMessage = e.Message;
+                MyWebSocket.ReportToolOptionDataValueChange("text", "alignment", "null");
+                Trace.TraceError("PowerPointFeatures.UpdateParagraphAlignment - Exception {0}", e);
             }
 
 

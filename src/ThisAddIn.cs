@@ -202,7 +202,7 @@ namespace IxvoLio
             travaCustomThemeFontList.Add("Franklin Gothic");
             travaCustomThemeFontList.Add("Century Gothic");
             travaCustomThemeFontList.Add("Georgia");
-            travaCustomThemeFontList.Add("Grammond");            
+            travaCustomThemeFontList.Add("Garamond");            
         }
 
         public void BuildParagraphAlignmentList()
@@ -401,6 +401,9 @@ namespace IxvoLio
             catch (Exception ex)
             {
                 string s = ex.Message;
+                Trace.TraceError("ThisAddIn.UpdateLayout - Exception {0}", ex);
+                MyWebSocket.ReportToolOptionDataValueChange("nothing", "layout", "null");
+                return;
             }
             MyWebSocket.ReportToolOptionDataValueChange("nothing", "layout", "0");
         }
@@ -638,6 +641,7 @@ namespace IxvoLio
             PowerPoint.Application app = Globals.ThisAddIn.Application;
             if (lastCustomThemeFont == "")
             {
+                UpdateCustomThemeFont(ratchet_delta, travaCustomThemeFontList[0]);
                 lastCustomThemeFont = travaCustomThemeFontList[0];
                 MyWebSocket.ReportToolOptionDataValueChange("nothing", "font", "0");
                 return;
@@ -745,6 +749,7 @@ namespace IxvoLio
             catch(Exception ex)
             {
                 string s = ex.Message;
+                Trace.TraceError("ThisAddIn.UpdateZoom - Exception {0}", ex);
             }
         }
 
@@ -804,6 +809,7 @@ namespace IxvoLio
             catch (Exception ex)
             {
                 string s = ex.Message; 
+                Trace.TraceError("ThisAddIn.SelectionZOrder - Exception {0}", ex);
             }
         }
 
@@ -812,7 +818,8 @@ namespace IxvoLio
             try        
             {
                 var p1 = Globals.ThisAddIn.Application.ActivePresentation;
-                p1.SlideShowSettings.Run();
+                int current = p1.Windows[1].View.Slide.SlideIndex;
+                p1.SlideShowSettings.Run().View.GotoSlide(current);
             }
             catch(Exception ex)
             {
@@ -830,6 +837,7 @@ namespace IxvoLio
             catch (Exception ex)
             {
                 string s = ex.Message;
+                Trace.TraceError("ThisAddIn.saveDocument - Exception {0}", ex);
             }
         }
         /**------------------- NEW SLIDE -------------------**/

@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.PowerPoint;
 using Xunit;
@@ -146,6 +147,16 @@ namespace IxvoLio.Tests
             MyWebSocket.wrapperUpdateUI(Broadcast("\"currentTool\":\"image\",\"currentToolOption\":\"rotate\",\"delta\":\"one\",\"ratchetDelta\":\"1\""));
             Assert.True(host.Turn(Crown("image", "rotate", 1), "image rotate = 5"));
             Assert.Equal(5f, picture.Rotation);
+        }
+
+        [Fact]
+        public void TurnsQueuedWhileTicksRunAreAllApplied()
+        {
+            var font = Selected("text queue", PpSelectionType.ppSelectionText).TextFrame.TextRange.Font;
+            float size = font.Size;
+            string turn = Broadcast("\"currentTool\":\"text\",\"currentToolOption\":\"textSize\",\"delta\":\"1\",\"ratchetDelta\":\"1\"");
+            Parallel.For(0, 5000, i => MyWebSocket.wrapperUpdateUI(turn));
+            Assert.True(AddInFixture.Until(() => font.Size == size + 5000), "size " + font.Size);
         }
 
         [Fact]

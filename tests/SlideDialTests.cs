@@ -49,12 +49,12 @@ namespace IxvoLio.Tests
         }
 
         [Fact]
-        public void FontPicksTheFirstFontThenSetsTheNextOnEveryTextShape()
+        public void FontSetsTheFirstFontThenTheNextOnEveryTextShape()
         {
             ThisAddIn.lastCustomThemeFont = "";
             var text = host.Add("text font").TextFrame.TextRange.Font;
             Assert.True(host.Turn(Crown("font", 1), "nothing font = 0"));
-            Assert.Equal(ThisAddIn.travaCustomThemeFontList[0], ThisAddIn.lastCustomThemeFont);
+            Assert.Equal(ThisAddIn.travaCustomThemeFontList[0], text.Name);
             Assert.True(host.Turn(Crown("font", 1), "nothing font = 0"));
             Assert.Equal(ThisAddIn.travaCustomThemeFontList[1], text.Name);
         }

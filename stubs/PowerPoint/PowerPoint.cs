@@ -61,7 +61,24 @@ namespace Microsoft.Office.Interop.PowerPoint
     {
         public bool Running { get; private set; }
 
-        public void Run() => Running = true;
+        /// <summary>Starts the show on its first slide.</summary>
+        public SlideShowWindow Run()
+        {
+            Running = true;
+            return new SlideShowWindow();
+        }
+    }
+
+    public class SlideShowWindow
+    {
+        public SlideShowView View { get; } = new SlideShowView();
+    }
+
+    public class SlideShowView
+    {
+        public int CurrentSlideIndex { get; private set; } = 1;
+
+        public void GotoSlide(int Index) => CurrentSlideIndex = Index;
     }
 
     public class DocumentWindows

@@ -90,9 +90,9 @@ namespace GarlanixOffice
             : base("/api/v1/integration/activate", new { sdkType, integrationName }) { }
     }
 
-    public class KirosResisterActionsObject : KirosRequestBaseObject
+    public class KirosRegisterActionsObject : KirosRequestBaseObject
     {
-        public KirosResisterActionsObject(string integrationGuid, string instanceGuid)
+        public KirosRegisterActionsObject(string integrationGuid, string instanceGuid)
             : base("/api/v1/actions/register", new { integrationGuid, instanceGuid }) { }
     }
 
@@ -102,9 +102,9 @@ namespace GarlanixOffice
             : base("/api/v1/actions/subscribe", new { instanceGuid }) { }
     }
 
-    public class KirosResisterEventsObject : KirosRequestBaseObject
+    public class KirosRegisterEventsObject : KirosRequestBaseObject
     {
-        public KirosResisterEventsObject(string integrationGuid, string instanceGuid)
+        public KirosRegisterEventsObject(string integrationGuid, string instanceGuid)
             : base("/api/v1/events/schemes", new { integrationGuid, instanceGuid }) { }
     }
 

@@ -88,7 +88,7 @@ namespace IxvoLio
             try
             {
                 Trace.TraceInformation("sendRegisterActions()");
-                KirosResisterActionsObject kraObj = new KirosResisterActionsObject(ThisAddIn.integrationGuid, ThisAddIn.instanceGuidAction);
+                KirosRegisterActionsObject kraObj = new KirosRegisterActionsObject(ThisAddIn.integrationGuid, ThisAddIn.instanceGuidAction);
                 string jsonStr = JsonConvert.SerializeObject(kraObj);
                 Trace.TraceInformation("sendRegisterActions() jsonStr = " + jsonStr);
                 client.Send(jsonStr);
@@ -106,8 +106,8 @@ namespace IxvoLio
             try
             {
                 Trace.TraceInformation("sendSubscribeAction()");
-                KirosSubscribeActionObject kraObj = new KirosSubscribeActionObject(ThisAddIn.instanceGuidAction);
-                string jsonStr = JsonConvert.SerializeObject(kraObj);
+                KirosSubscribeActionObject ksaObj = new KirosSubscribeActionObject(ThisAddIn.instanceGuidAction);
+                string jsonStr = JsonConvert.SerializeObject(ksaObj);
                 Trace.TraceInformation("sendSubscribeAction() jsonStr = " + jsonStr);
                 client.Send(jsonStr);
             }
@@ -125,8 +125,8 @@ namespace IxvoLio
             {
                 Trace.TraceInformation("sendRegisterEvents()");
 
-                KirosResisterEventsObject krjObj = new KirosResisterEventsObject(ThisAddIn.integrationGuid, ThisAddIn.instanceGuidEvents);
-                string jsonStr = JsonConvert.SerializeObject(krjObj);
+                KirosRegisterEventsObject kreObj = new KirosRegisterEventsObject(ThisAddIn.integrationGuid, ThisAddIn.instanceGuidEvents);
+                string jsonStr = JsonConvert.SerializeObject(kreObj);
                 Trace.TraceInformation("sendRegisterEvents() jsonStr = " + jsonStr);
                 client.Send(jsonStr);
 
@@ -901,14 +901,14 @@ namespace IxvoLio
 
             // The ACTION and EVENTS activations are two separate requests under the same
             // integration name. Each reply is told apart by its sdkType in kirosMessageProcess.
-            KirosActivateSdkObject akaObj = new KirosActivateSdkObject("ACTION", "garlanix_ms_powerpoint_plugin");
-            string actionStr = JsonConvert.SerializeObject(akaObj);
+            KirosActivateSdkObject actionObj = new KirosActivateSdkObject("ACTION", "garlanix_ms_powerpoint_plugin");
+            string actionStr = JsonConvert.SerializeObject(actionObj);
             Trace.TraceInformation("connectWithManager() actionStr = " + actionStr);
             client.Send(actionStr);
 
             // Device UP/Down - KrosEvents object request
-            KirosActivateSdkObject ckaObj = new KirosActivateSdkObject("EVENTS", "garlanix_ms_powerpoint_plugin");
-            string eventsStr = JsonConvert.SerializeObject(ckaObj);
+            KirosActivateSdkObject eventsObj = new KirosActivateSdkObject("EVENTS", "garlanix_ms_powerpoint_plugin");
+            string eventsStr = JsonConvert.SerializeObject(eventsObj);
             Trace.TraceInformation("connectWithManager() eventsStr = " + eventsStr);
             client.Send(eventsStr);
 

@@ -386,16 +386,16 @@ namespace IxvoLio
         public static void SetupUIRefreshTimer()
         {
             // Refresh/Re-connect setup
-            System.Timers.Timer checkForConnectionTimer = new System.Timers.Timer(70);
-            checkForConnectionTimer.Elapsed += timer_Elapsed;
-            checkForConnectionTimer.Enabled = true;
-            checkForConnectionTimer.Start();
+            System.Timers.Timer uiRefreshTimer = new System.Timers.Timer(70);
+            uiRefreshTimer.Elapsed += uiRefreshTimer_Elapsed;
+            uiRefreshTimer.Enabled = true;
+            uiRefreshTimer.Start();
 
 
             // A 30-second check recreates the connection if it has dropped. Neither timer is
             // stored anywhere, so nothing shown stops them.
             System.Timers.Timer keepAliveTimer = new System.Timers.Timer(30000);
-            keepAliveTimer.Elapsed += timer_Elapsed3;
+            keepAliveTimer.Elapsed += keepAliveTimer_Elapsed;
             keepAliveTimer.Enabled = true;
             keepAliveTimer.Start();
         }
@@ -424,7 +424,7 @@ namespace IxvoLio
         }
 
         // Timer elapsed function
-        public static void timer_Elapsed3(object sender, ElapsedEventArgs e)
+        public static void keepAliveTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             KeepAliveAndReconnect();
         }
@@ -438,7 +438,7 @@ namespace IxvoLio
         // Timer/Function for Options. Synchronized with wrapperUpdateUI, so the socket's thread
         // and overlapping ticks never change the queue at the same time.
         [MethodImpl(MethodImplOptions.Synchronized)]
-        public static void timer_Elapsed(object sender, ElapsedEventArgs e)
+        public static void uiRefreshTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             try
             {
@@ -521,7 +521,7 @@ namespace IxvoLio
             catch (Exception e5)
             {
                 string errMsg = e5.Message;
-                Trace.TraceError("MyWebSocket.timer_Elapsed - Exception {0}", e5);
+                Trace.TraceError("MyWebSocket.uiRefreshTimer_Elapsed - Exception {0}", e5);
                 Trace.TraceError("Exception caught when processing", e5);
             }
 
@@ -556,7 +556,7 @@ namespace IxvoLio
 
         public static TravaCrownRootObject kirosMessageProcess(string msgJson)
         {
-            TravaCrownRootObject msgObject1 = null;
+            TravaCrownRootObject crownRootObject = null;
             try
             {
 
@@ -689,7 +689,7 @@ namespace IxvoLio
                                     case "crown_touch_action":
 
                                         Trace.TraceInformation("Convert to Options compatible object");
-                                        msgObject1 = convertKirosToOptionsMessage(msgObj);
+                                        crownRootObject = convertKirosToOptionsMessage(msgObj);
                                         break;
                                     // Recived action id's that we're NOT interested in (ignore)
                                     //    crown_press_event = long press of Crown
@@ -753,7 +753,7 @@ namespace IxvoLio
 
             // Only BROADCAST messages with a handled action id produce an object. Every other
             // verb, path or id returns null, and wrapperUpdateUI ignores null.
-            return msgObject1;
+            return crownRootObject;
         }
 
 

@@ -25,7 +25,7 @@ namespace IxvoLio
         public static List<float> travaCustomThemeFontSizeList = new List<float> { 8f, 9f, 10f, 10.5f, 11f, 12f, 14f, 16f, 18f, 20f, 24f, 28f, 32f, 36f, 40f, 44f, 48f, 54f, 60f, 66f, 72f, 80f, 88f, 96f };
         public static List<PpSlideLayout> travaLayoutList = new List<PpSlideLayout>();
 
-        public static List<string> travaTableStyleList55 = new List<string> { "{3B4B98B0-60AC-42C2-AFA5-B58CD77FA1E5}", "{0E3FDE45-AF77-4B5C-9715-49D594BDF05E}", "{C083E6E3-FA7D-4D7B-A595-EF9225AFEA82}", "{D27102A9-8310-4765-A935-A1911B00CA55}" };
+        public static List<string> travaTableLightStyle1AccentList = new List<string> { travaTableStyles.LightStyle1Accent1, travaTableStyles.LightStyle1Accent2, travaTableStyles.LightStyle1Accent3, travaTableStyles.LightStyle1Accent4 };
 
         public static string appVersion;
         public static int applicationVersion;
@@ -817,9 +817,9 @@ namespace IxvoLio
         { 	        
             try        
             {
-                var p1 = Globals.ThisAddIn.Application.ActivePresentation;
-                int current = p1.Windows[1].View.Slide.SlideIndex;
-                p1.SlideShowSettings.Run().View.GotoSlide(current);
+                var presentation = Globals.ThisAddIn.Application.ActivePresentation;
+                int current = presentation.Windows[1].View.Slide.SlideIndex;
+                presentation.SlideShowSettings.Run().View.GotoSlide(current);
             }
             catch(Exception ex)
             {
@@ -831,8 +831,8 @@ namespace IxvoLio
         {
             try
             {
-                var p1 = Globals.ThisAddIn.Application.ActivePresentation;
-                p1.Save();
+                var presentation = Globals.ThisAddIn.Application.ActivePresentation;
+                presentation.Save();
             }
             catch (Exception ex)
             {

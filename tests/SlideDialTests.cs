@@ -189,10 +189,10 @@ namespace IxvoLio.Tests
             ThisAddIn.CycleTableStyle(1);
             Assert.Equal(ThisAddIn.travaTableStyles.LightStyle1Accent3, table.Table.Style.Id);
             ThisAddIn.lastChildTableLayout = null;
-            ThisAddIn.UpdateChildTable(ThisAddIn.travaTableStyleList55, "tableColor", 1);
-            Assert.Equal(ThisAddIn.travaTableStyleList55[0], table.Table.Style.Id);
-            ThisAddIn.UpdateChildTable(ThisAddIn.travaTableStyleList55, "tableColor", 1);
-            Assert.Equal(ThisAddIn.travaTableStyleList55[1], table.Table.Style.Id);
+            ThisAddIn.UpdateChildTable(ThisAddIn.travaTableLightStyle1AccentList, "tableColor", 1);
+            Assert.Equal(ThisAddIn.travaTableLightStyle1AccentList[0], table.Table.Style.Id);
+            ThisAddIn.UpdateChildTable(ThisAddIn.travaTableLightStyle1AccentList, "tableColor", 1);
+            Assert.Equal(ThisAddIn.travaTableLightStyle1AccentList[1], table.Table.Style.Id);
 
             var text = host.Add("text size").TextFrame.TextRange.Font;
             ThisAddIn.lastThemeFontSizeIndex = 11;

@@ -75,10 +75,9 @@ namespace IxvoLio
                 client.Send(e);
 
             }
-            catch (Exception e5)
+            catch (Exception ex)
             {
-                string errMsg = e5.Message;
-                Trace.TraceError("ERROR: MyWebSocket.toolChange - Exception {0}", errMsg);
+                Trace.TraceError("ERROR: MyWebSocket.toolChange - Exception {0}", ex.Message);
             }
         }
 
@@ -95,8 +94,7 @@ namespace IxvoLio
             }
             catch (Exception e)
             {
-                string errMsg = e.Message;
-                Trace.TraceError("ERROR: sendRegisterActions(): {0}", errMsg);
+                Trace.TraceError("ERROR: sendRegisterActions(): {0}", e.Message);
             }
         }
 
@@ -113,8 +111,7 @@ namespace IxvoLio
             }
             catch (Exception e)
             {
-                string errMsg = e.Message;
-                Trace.TraceError("ERROR: sendSubscribeAction(): {0}", errMsg);
+                Trace.TraceError("ERROR: sendSubscribeAction(): {0}", e.Message);
             }
         }
 
@@ -133,8 +130,7 @@ namespace IxvoLio
             }
             catch (Exception e)
             {
-                string errMsg = e.Message;
-                Trace.TraceError("ERROR: sendRegisterEvents(): {0}", errMsg);
+                Trace.TraceError("ERROR: sendRegisterEvents(): {0}", e.Message);
             }
         }
 
@@ -198,18 +194,15 @@ namespace IxvoLio
                             var sel = Globals.ThisAddIn.Application.ActiveWindow.Selection.TextRange;
                             sel.Select();
 
-                            var fontSize = sel.Font.Size;
-                            var increment = crownRootObject.delta;
                             try
                             {
                                 // Font size moves by the raw crown delta, one point per unit. The
                                 // new size is then sent back so the device overlay shows it.
-                                sel.Font.Size = sel.Font.Size + (crownRootObject.delta);
+                                sel.Font.Size = sel.Font.Size + crownRootObject.delta;
                                 ReportToolOptionDataValueChange("text", "textSize", sel.Font.Size.ToString());
                             }
-                            catch (Exception e12)
+                            catch (Exception)
                             {
-                                var errMsg = e12.Message;
                             }
                         }
                         else if (crownRootObject.task_options.current_tool_option == "alignment")
@@ -321,11 +314,11 @@ namespace IxvoLio
                         double threshold = 30;
                         if (delta < 0)
                         {
-                            ratchet_delta = (int)Math.Floor((double)delta / threshold);
+                            ratchet_delta = (int)Math.Floor(delta / threshold);
                         }
                         else if (delta > 0)
                         {
-                            ratchet_delta = (int)Math.Ceiling((double)delta / threshold);
+                            ratchet_delta = (int)Math.Ceiling(delta / threshold);
                         }
                         // The quotient cannot round to 0 once delta is nonzero, so this check only
                         // matters if the rounding above is changed.
@@ -374,11 +367,9 @@ namespace IxvoLio
 
                 }
             }
-            catch (Exception e20)
+            catch (Exception ex)
             {
-
-                var errmsg = e20.Message;
-                Trace.TraceError("MyWebSocket.processTasks - Exception {0}", e20);
+                Trace.TraceError("MyWebSocket.processTasks - Exception {0}", ex);
             }
 
         }
@@ -450,7 +441,6 @@ namespace IxvoLio
                 // The first queued object is reused as the carrier for the combined totals, so its
                 // delta and ratchet_delta are overwritten below whatever it held on arrival.
                 var crownRootObject = MyWebSocket.crownObjectList[0];
-                int count = 0;
                 string currentoption = MyWebSocket.crownObjectList[0].message_type;
                 string currentid = MyWebSocket.crownObjectList[0].task_id;
 
@@ -473,7 +463,6 @@ namespace IxvoLio
                                     break;
                                 delta += MyWebSocket.crownObjectList[i].delta;
                                 ratchet_delta += MyWebSocket.crownObjectList[i].ratchet_delta;
-                                count++;
                                 MyWebSocket.crownObjectList.RemoveAt(i);
                             }
                             else break;
@@ -493,7 +482,6 @@ namespace IxvoLio
                                 if (currentid != MyWebSocket.crownObjectList[i].task_id)
                                     break;
                                 delta += MyWebSocket.crownObjectList[i].delta;
-                                count++;
                                 MyWebSocket.crownObjectList.RemoveAt(i);
                             }
                             else break;
@@ -518,11 +506,10 @@ namespace IxvoLio
                 updateUIWithDeserializedData(crownRootObject);
 
             }
-            catch (Exception e5)
+            catch (Exception ex)
             {
-                string errMsg = e5.Message;
-                Trace.TraceError("MyWebSocket.uiRefreshTimer_Elapsed - Exception {0}", e5);
-                Trace.TraceError("Exception caught when processing", e5);
+                Trace.TraceError("MyWebSocket.uiRefreshTimer_Elapsed - Exception {0}", ex);
+                Trace.TraceError("Exception caught when processing", ex);
             }
 
         }
@@ -746,9 +733,9 @@ namespace IxvoLio
                         }
                 }
             }
-            catch (Exception e21)
+            catch (Exception ex)
             {
-                Trace.TraceError("EXCEPTION: convertKirosToOptionsMessage(): errMsg = " + e21.Message);
+                Trace.TraceError("EXCEPTION: convertKirosToOptionsMessage(): errMsg = " + ex.Message);
             }
 
             // Only BROADCAST messages with a handled action id produce an object. Every other
@@ -833,9 +820,9 @@ namespace IxvoLio
                 toCrownRootObject.feature_id = 33333;
                 toCrownRootObject.time_stamp = 44444;
             }
-            catch (Exception e21)
+            catch (Exception ex)
             {
-                Trace.TraceError("EXCEPTION: convertKirosToOptionsMessage(): errMsg = " + e21.Message);
+                Trace.TraceError("EXCEPTION: convertKirosToOptionsMessage(): errMsg = " + ex.Message);
             }
 
             return toCrownRootObject;
@@ -867,8 +854,6 @@ namespace IxvoLio
                 // the 30-second check tries again.
                 client.Connect();
 
-                Process pr = Process.GetCurrentProcess();
-
                 //CHECK IF ACTIVE SESSION
                 int consoleSessionId = WTSGetActiveConsoleSessionId();
 
@@ -884,7 +869,7 @@ namespace IxvoLio
                 else
                 {
                     // No operation on a not the active user session...
-                    System.Diagnostics.Trace.TraceInformation("Inactive user session. Skipping connect");
+                    Trace.TraceInformation("Inactive user session. Skipping connect");
                 }
 
             }
@@ -922,9 +907,8 @@ namespace IxvoLio
                 SetupUIRefreshTimer();
                 connectWithManager();
             }
-            catch (Exception e20)
+            catch (Exception)
             {
-                var errMsg = e20.Message;
             }
         }
 

@@ -397,9 +397,7 @@ namespace IxvoLio
                     }
                     if (x < 0)
                     {
-                        int temp;
-                        temp = x % 10;
-                        x = temp + 10;
+                        x = x % 10 + 10;
                     }
                 }
                 else
@@ -414,9 +412,7 @@ namespace IxvoLio
                     }
                     if (x < 0)
                     {
-                        int temp;
-                        temp = x % 11;
-                        x = temp + 11;
+                        x = x % 11 + 11;
                     }
                 }
 
@@ -469,9 +465,7 @@ namespace IxvoLio
                     }
                     if (y < 0)
                     {
-                        int temp;
-                        temp = y % 4;
-                        y = temp + 4;
+                        y = y % 4 + 4;
                     }
                 }
                 else
@@ -483,9 +477,7 @@ namespace IxvoLio
                     if (y < 0)
                     {
                         // For example, y = -1 gives -1 % 7 + 7 = 6.
-                        int temp;
-                        temp = y % 7;
-                        y = temp + 7;
+                        y = y % 7 + 7;
                     }
                 }
 
@@ -513,13 +505,12 @@ namespace IxvoLio
             DocumentWindow activeWindow = Globals.ThisAddIn.Application.ActiveWindow;
             try
             {
-                Microsoft.Office.Interop.PowerPoint.ShapeRange shapeRange = activeWindow.Selection.ShapeRange;
-                shapeRange.Rotation = shapeRange.Rotation + 05.0f * angle;
+                ShapeRange shapeRange = activeWindow.Selection.ShapeRange;
+                shapeRange.Rotation = shapeRange.Rotation + 5.0f * angle;
                 MyWebSocket.ReportToolOptionDataValueChange("image", "rotate", Convert.ToString(Math.Round(shapeRange.Rotation)));
             }
             catch (Exception e)
             {
-                string errorMessage = e.Message;
                 MyWebSocket.ReportToolOptionDataValueChange("image", "rotate", "null");
                 Trace.TraceError("PowerPointFeatures.RotateSelectedShape - Exception {0}", e);
             }
@@ -531,12 +522,11 @@ namespace IxvoLio
         /// </summary>
         public void UpdateParagraphAlignment(int ratchet_delta)
         {
-            Microsoft.Office.Interop.PowerPoint.Application app = Globals.ThisAddIn.Application;
             MyWebSocket.ReportToolOptionDataValueChange("text", "alignment", "0");
             // This is read outside the try, so having no text selection throws to the caller
             // instead of being caught below.
             TextRange textRange = Globals.ThisAddIn.Application.ActiveWindow.Selection.TextRange;
-            Microsoft.Office.Interop.PowerPoint.PpParagraphAlignment alignment = textRange.ParagraphFormat.Alignment;
+            PpParagraphAlignment alignment = textRange.ParagraphFormat.Alignment;
             textRange.Select();
 
             try
@@ -586,7 +576,6 @@ namespace IxvoLio
             }
             catch (Exception e)
             {
-                string errorMessage = e.Message;
                 MyWebSocket.ReportToolOptionDataValueChange("text", "alignment", "null");
                 Trace.TraceError("PowerPointFeatures.UpdateParagraphAlignment - Exception {0}", e);
             }
@@ -605,7 +594,7 @@ namespace IxvoLio
             DocumentWindow activeWindow = Globals.ThisAddIn.Application.ActiveWindow;
             try
             {
-                Microsoft.Office.Interop.PowerPoint.ShapeRange shapeRange = activeWindow.Selection.ShapeRange;
+                ShapeRange shapeRange = activeWindow.Selection.ShapeRange;
                 // msoFalse scales relative to the shape's current size, so repeated ticks
                 // compound. msoScaleFromMiddle keeps the shape centred.
                 MsoTriState res = MsoTriState.msoFalse;

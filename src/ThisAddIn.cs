@@ -173,7 +173,7 @@ namespace IxvoLio
         
         private void BuildThemeList()
         {
-            string[] filePaths = Directory.GetFiles((ThemePath), "*.thmx", SearchOption.TopDirectoryOnly);
+            string[] filePaths = Directory.GetFiles(ThemePath, "*.thmx", SearchOption.TopDirectoryOnly);
             travaThemeList.Clear();
             for (int i = 0; i < filePaths.Length; i++)
             {
@@ -183,7 +183,7 @@ namespace IxvoLio
         
         private void BuildColorList()
         {
-            string[] filePaths = Directory.GetFiles((ThemePath + @"Theme Colors"), "*.xml", SearchOption.TopDirectoryOnly);
+            string[] filePaths = Directory.GetFiles(ThemePath + @"Theme Colors", "*.xml", SearchOption.TopDirectoryOnly);
             travaThemeColorList.Clear();
             for (int i = 0; i < filePaths.Length; i++)
             {
@@ -215,7 +215,7 @@ namespace IxvoLio
 
         private void BuildThemeFontList()
         {
-            string[] filePaths = Directory.GetFiles((ThemePath + @"Theme Fonts"), "*.xml", SearchOption.TopDirectoryOnly);
+            string[] filePaths = Directory.GetFiles(ThemePath + @"Theme Fonts", "*.xml", SearchOption.TopDirectoryOnly);
             travaThemeFontList.Clear();
             foreach (var path in filePaths)
             {
@@ -400,7 +400,6 @@ namespace IxvoLio
             }
             catch (Exception ex)
             {
-                string s = ex.Message;
                 Trace.TraceError("ThisAddIn.UpdateLayout - Exception {0}", ex);
                 MyWebSocket.ReportToolOptionDataValueChange("nothing", "layout", "null");
                 return;
@@ -413,7 +412,6 @@ namespace IxvoLio
             try
             {
                 // Font Name
-                PowerPoint.Application app = Globals.ThisAddIn.Application;
                 var presentation = Globals.ThisAddIn.Application.ActivePresentation;
                 foreach (var slideObj in presentation.Slides)
                 {
@@ -426,9 +424,8 @@ namespace IxvoLio
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string s = "error: " + ex.Message;
             }
         }
         /**------------------------------------------------------------  CHANGE SLIDE FONT SIZE ------------------------------------------------------------**/
@@ -437,7 +434,6 @@ namespace IxvoLio
             try
             {
                 // Font Size
-                PowerPoint.Application app = Globals.ThisAddIn.Application;
                 var presentation = Globals.ThisAddIn.Application.ActivePresentation;
                 foreach (var slideObj in presentation.Slides)
                 {
@@ -450,9 +446,8 @@ namespace IxvoLio
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string s = "error: " + ex.Message;
             }
         }
 
@@ -460,21 +455,18 @@ namespace IxvoLio
 
         public static void CycleTableStyle(int ratchet_delta)
         {            
-            PowerPoint.DocumentWindow app = Globals.ThisAddIn.Application.ActiveWindow; 
-            var shapeRange = app.Selection.ShapeRange;
+            PowerPoint.DocumentWindow activeWindow = Globals.ThisAddIn.Application.ActiveWindow; 
+            var shapeRange = activeWindow.Selection.ShapeRange;
             try
             {
-                app.Selection.ShapeRange.Table.ApplyStyle(travaTableStyles.LightStyle1Accent3, true);
+                activeWindow.Selection.ShapeRange.Table.ApplyStyle(travaTableStyles.LightStyle1Accent3, true);
             }
-            catch(Exception ex) { } 
+            catch(Exception) { } 
         }
 
         public static void UpdateChildTable(List<string> currentChildTableLayoutList, string currentToolOption, int ratchetDelta)
         {
-            PowerPoint.ShapeRange app = Globals.ThisAddIn.Application.ActiveWindow.Selection.ShapeRange;
-
-            List<GarlanixOffice.ToolOption> toolOptionsList = new List<GarlanixOffice.ToolOption>();
-            GarlanixOffice.ToolOption toolOption = new GarlanixOffice.ToolOption();
+            PowerPoint.ShapeRange shapeRange = Globals.ThisAddIn.Application.ActiveWindow.Selection.ShapeRange;
 
             try
             {
@@ -482,19 +474,19 @@ namespace IxvoLio
                 {
                     if (start_flag && style_flag)
                     {
-                        app.Table.ApplyStyle(currentChildTableLayoutList[0], true);
+                        shapeRange.Table.ApplyStyle(currentChildTableLayoutList[0], true);
                         lastChildTableLayout = currentChildTableLayoutList[0];
                         start_flag = false;
                     }
                     else if (ratchetDelta < 0)
                     {
                         int cnt = currentChildTableLayoutList.Count - 1;
-                        app.Table.ApplyStyle(currentChildTableLayoutList[cnt], true);
+                        shapeRange.Table.ApplyStyle(currentChildTableLayoutList[cnt], true);
                         lastChildTableLayout = currentChildTableLayoutList[cnt];
                     }
                     else
                     {
-                        app.Table.ApplyStyle(currentChildTableLayoutList[1], true);
+                        shapeRange.Table.ApplyStyle(currentChildTableLayoutList[1], true);
                         lastChildTableLayout = currentChildTableLayoutList[1];
                     }                                                    
                 }
@@ -523,7 +515,7 @@ namespace IxvoLio
                                 i=0;
                             }
 
-                            app.Table.ApplyStyle(currentChildTableLayoutList[i], true);
+                            shapeRange.Table.ApplyStyle(currentChildTableLayoutList[i], true);
                             lastChildTableLayout = currentChildTableLayoutList[i];
                             break;
                         }
@@ -532,10 +524,9 @@ namespace IxvoLio
 
                 MyWebSocket.ReportToolOptionDataValueChange("table", currentToolOption, "0" );
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 MyWebSocket.ReportToolOptionDataValueChange("table", currentToolOption, "null");
-                var s = ex.Message;
             }
         }
 
@@ -638,7 +629,6 @@ namespace IxvoLio
         /**------------------------------------------------------------  CHANGE SLIDE FONT ------------------------------------------------------------**/
         public static void UpdateThemeFont(int ratchet_delta)
         {
-            PowerPoint.Application app = Globals.ThisAddIn.Application;
             if (lastCustomThemeFont == "")
             {
                 UpdateCustomThemeFont(ratchet_delta, travaCustomThemeFontList[0]);
@@ -722,9 +712,8 @@ namespace IxvoLio
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string s = ex.Message;
             }
         }
         /**------------------------------------------------------------  CHANGE SLIDE ZOOM ------------------------------------------------------------**/
@@ -748,7 +737,6 @@ namespace IxvoLio
             }
             catch(Exception ex)
             {
-                string s = ex.Message;
                 Trace.TraceError("ThisAddIn.UpdateZoom - Exception {0}", ex);
             }
         }
@@ -762,9 +750,8 @@ namespace IxvoLio
                 PowerPoint.Slide currentSlide = appActivePresentation.Windows[1].View.Slide;                
                 currentSlide.Duplicate().Select();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string s = ex.Message;
             }
         }
 
@@ -808,7 +795,6 @@ namespace IxvoLio
             }
             catch (Exception ex)
             {
-                string s = ex.Message; 
                 Trace.TraceError("ThisAddIn.SelectionZOrder - Exception {0}", ex);
             }
         }
@@ -821,9 +807,8 @@ namespace IxvoLio
                 int current = presentation.Windows[1].View.Slide.SlideIndex;
                 presentation.SlideShowSettings.Run().View.GotoSlide(current);
             }
-            catch(Exception ex)
+            catch(Exception)
             {
-                string s = ex.Message;
             }
         }
 
@@ -836,7 +821,6 @@ namespace IxvoLio
             }
             catch (Exception ex)
             {
-                string s = ex.Message;
                 Trace.TraceError("ThisAddIn.saveDocument - Exception {0}", ex);
             }
         }
@@ -851,9 +835,8 @@ namespace IxvoLio
                 var customLayout = appActivePresentation.Slides[1].CustomLayout;
                 appActivePresentation.Slides.AddSlide(slideCount + 1, customLayout).Select();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string s = ex.Message;
             }
         }
 

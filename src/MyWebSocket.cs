@@ -735,7 +735,7 @@ namespace IxvoLio
             }
             catch (Exception ex)
             {
-                Trace.TraceError("EXCEPTION: convertKirosToOptionsMessage(): errMsg = " + ex.Message);
+                Trace.TraceError("EXCEPTION: kirosMessageProcess(): errMsg = " + ex.Message);
             }
 
             // Only BROADCAST messages with a handled action id produce an object. Every other
@@ -888,13 +888,13 @@ namespace IxvoLio
             // integration name. Each reply is told apart by its sdkType in kirosMessageProcess.
             KirosActivateSdkObject actionObj = new KirosActivateSdkObject("ACTION", "garlanix_ms_powerpoint_plugin");
             string actionStr = JsonConvert.SerializeObject(actionObj);
-            Trace.TraceInformation("connectWithManager() actionStr = " + actionStr);
+            Trace.TraceInformation("sendSessionActivationMessages() actionStr = " + actionStr);
             client.Send(actionStr);
 
             // Device UP/Down - KrosEvents object request
             KirosActivateSdkObject eventsObj = new KirosActivateSdkObject("EVENTS", "garlanix_ms_powerpoint_plugin");
             string eventsStr = JsonConvert.SerializeObject(eventsObj);
-            Trace.TraceInformation("connectWithManager() eventsStr = " + eventsStr);
+            Trace.TraceInformation("sendSessionActivationMessages() eventsStr = " + eventsStr);
             client.Send(eventsStr);
 
         }

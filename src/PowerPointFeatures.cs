@@ -429,7 +429,7 @@ namespace IxvoLio
             catch (Exception e)
             {
                 MyWebSocket.ReportToolOptionDataValueChange("table", currentToolOption, "null");
-                Trace.TraceError("MyWebSocket.UpdateGroupedTableLayout - Exception {0}", e);
+                Trace.TraceError("PowerPointFeatures.UpdateGroupedTableLayout - Exception {0}", e);
             }
         }
 
@@ -491,7 +491,7 @@ namespace IxvoLio
             catch (Exception e)
             {
                 MyWebSocket.ReportToolOptionDataValueChange("table", currentToolOption, "null");
-                Trace.TraceError("MyWebSocket.UpdateChildTableLayout - Exception {0}", e);
+                Trace.TraceError("PowerPointFeatures.UpdateChildTableLayout - Exception {0}", e);
             }
         }
 

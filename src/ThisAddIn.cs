@@ -246,7 +246,7 @@ namespace IxvoLio
                     if (Sel.ShapeRange.HasTable == MsoTriState.msoTrue)
                     {
                         UpdateToolChange(Sel.Type, toolNames.table);
-                        Trace.TraceInformation("MyWebSocket.Application_WindowSelectionChangeEvent - Has table");                        
+                        Trace.TraceInformation("ThisAddIn.Application_WindowSelectionChangeEvent - Has table");                        
                         return;
                     }
                     if (Sel.TextRange.Text != "")
@@ -265,7 +265,7 @@ namespace IxvoLio
                     if (Sel.ShapeRange.HasTable == MsoTriState.msoTrue)
                     {
                         UpdateToolChange(Sel.Type, toolNames.table);
-                        Trace.TraceInformation("MyWebSocket.Application_WindowSelectionChangeEvent - Has table");
+                        Trace.TraceInformation("ThisAddIn.Application_WindowSelectionChangeEvent - Has table");
                         return;
                     }                                 
                     else if (Sel.ShapeRange.HasChart == MsoTriState.msoTrue)

@@ -459,7 +459,7 @@ namespace IxvoLio
             var shapeRange = activeWindow.Selection.ShapeRange;
             try
             {
-                activeWindow.Selection.ShapeRange.Table.ApplyStyle(travaTableStyles.LightStyle1Accent3, true);
+                shapeRange.Table.ApplyStyle(travaTableStyles.LightStyle1Accent3, true);
             }
             catch(Exception) { } 
         }
